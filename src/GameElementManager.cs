@@ -51,8 +51,8 @@ public class GameElementManager : MonoBehaviour
 				if (GameLogic.towerList.Count > 0) {
 					{
 						// Iterates by index because entries are removed mid-loop; after RemoveAt
-						// the next entry shifts into this index and the counter still advances, so
-						// that entry is skipped until the next physics step.
+						// the next entry shifts into this index, so the counter steps back and that
+						// entry is still handled in this physics step.
 						for (var towerListCounter = 0; towerListCounter < GameLogic.towerList.Count; towerListCounter++) {
 							// Entries are untyped records read through the Boo runtime; a
 							// destroyed tower coerces to a false Unity object and is dropped from
@@ -60,6 +60,7 @@ public class GameElementManager : MonoBehaviour
 							tower = (TowerLogic)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.towerList [towerListCounter], "tLogic"), typeof(TowerLogic));
 							if (!tower) {
 								GameLogic.towerList.RemoveAt (towerListCounter);
+								towerListCounter--;
 								continue;
 							} else {
 								tT = tower.transform;
@@ -410,10 +411,11 @@ public class GameElementManager : MonoBehaviour
 							// entries are dropped.
 							if ((!tmissile.myRB) || (!tmissile.myT)) {
 								GameLogic.tmissileList.RemoveAt (tmissileListLoopCounter);
+								tmissileListLoopCounter--;
 								continue;
 							} else {
 								if (tmissile.myT) {
-									if (tmissile.myTarget) {
+									if (tmissile.myTarget || tmissile.obtainNewTarget ()) {
 										// The target tag is remembered so bomber targets can be
 										// chased upward without the height clamp.
 										eTag = tmissile.myTarget.tag;
@@ -422,11 +424,9 @@ public class GameElementManager : MonoBehaviour
 										rot = Quaternion.LookRotation (relativePos);
 									} else {
 										// With no target and none found, the missile holds its
-										// current heading. If a new target is found, rot keeps the
-										// value from the previous use.
-										if (!tmissile.obtainNewTarget ()) {
-											rot = Quaternion.LookRotation (tmissile.myT.forward);
-										}
+										// current heading; a new target found is aimed at in this
+										// same step.
+										rot = Quaternion.LookRotation (tmissile.myT.forward);
 									}
 
 									// Turn rate grows with speed: at speed 8 the missile moves 2 ×
@@ -459,15 +459,14 @@ public class GameElementManager : MonoBehaviour
 							emissile = (MissileLogicEnemy)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.emissileList [emissileListLoopCounter], "emLogic"), typeof(MissileLogicEnemy));
 							if (!emissile) {
 								GameLogic.emissileList.RemoveAt (emissileListLoopCounter);
+								emissileListLoopCounter--;
 								continue;
 							} else {
-								if (emissile.myTarget) {
+								if (emissile.myTarget || emissile.obtainNewTarget ()) {
 									relativePos = emissile.myTarget.position - emissile.myT.position;
 									rot = Quaternion.LookRotation (relativePos);
 								} else {
-									if (!emissile.obtainNewTarget ()) {
-										rot = Quaternion.LookRotation (emissile.myT.forward);
-									}
+									rot = Quaternion.LookRotation (emissile.myT.forward);
 								}
 
 								if (emissile.myRB) {
@@ -493,6 +492,7 @@ public class GameElementManager : MonoBehaviour
 						enemy = (EnemyLogic)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.enemyList [enemyListLoopCounter], "eLogic"), typeof(EnemyLogic));
 						if (!enemy) {
 							GameLogic.enemyList.RemoveAt (enemyListLoopCounter);
+							enemyListLoopCounter--;
 							continue;
 						} else {
 							// The enemy loop sits outside the pause check above, so enemies are

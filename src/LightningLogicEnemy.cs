@@ -1,0 +1,11 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class LightningLogicEnemy : MonoBehaviour
+{
+	public Transform myTarget;			//The target this bolt strikes
+	public float myDamage = 0;			//The damage this bolt does
+	public float myRadius = 0;			//The reach of this bolt
+	public EnemyLogic myOwner;			//The enemy that fired it
+}
