@@ -44,15 +44,15 @@ namespace UnityEngine
 		public static void Destroy(Object obj)
 		{
 			if (!obj) return;
-			obj.destroyed = true;
 			if (obj is GameObject go)
 			{
-				Loop.scene.Remove(go);
-				foreach (Component c in go.components) c.destroyed = true;
 				foreach (GameObject child in Loop.scene.ToArray())
 					if (child.transform.parent == go.transform) Destroy(child);
+				Loop.scene.Remove(go);
+				foreach (Component c in go.components) c.destroyed = true;
 			}
 			else ((Component)obj).gameObject.components.Remove((Component)obj);
+			obj.destroyed = true;
 		}
 
 		public static void Destroy(Object obj, float t)
