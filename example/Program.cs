@@ -4,14 +4,14 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-	const int towerLayer = 8, enemyLayer = 9;
-	static Transform explosion = Prefab("explosion").transform;
+	public const int towerLayer = 8, enemyLayer = 9;
+	public static Transform explosion = Prefab("explosion").transform;
 
-	static GameObject Prefab(string name) { return Loop.Prefab(new GameObject(name)); }
+	public static GameObject Prefab(string name) { return Loop.Prefab(new GameObject(name)); }
 
-	static GameObject Child(string name, Transform parent, Vector3 at)
+	public static GameObject Child(string name, Transform parent, Vector3 at)
 	{
 		var go = new GameObject(name) { active = name != "selection" };
 		go.transform.position = at;
@@ -19,7 +19,7 @@ static class Program
 		return go;
 	}
 
-	static T Body<T>(GameObject go, int layer, float radius) where T : Component, new()
+	public static T Body<T>(GameObject go, int layer, float radius) where T : Component, new()
 	{
 		go.layer = layer;
 		go.AddComponent<Collider>().radius = radius;
@@ -27,12 +27,13 @@ static class Program
 		return go.AddComponent<T>();
 	}
 
-	static TowerLogic Tower(GameLogic gl, string name, Vector3 at)
+	public static TowerLogic Tower(GameLogic gl, string name, Vector3 at)
 	{
 		var go = new GameObject(name) { tag = "tower" };
 		go.transform.position = at;
 		TowerLogic t = Body<TowerLogic>(go, towerLayer, 1);
 		go.GetComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<Renderer>();
 		t._name = name;
 		t._myTurret = Child("turret", go.transform, at).transform;
 		t._myShootFrom = Child("shoot", t._myTurret, at + new Vector3(0, 0.5f, 0)).transform;
@@ -46,7 +47,7 @@ static class Program
 		return t;
 	}
 
-	static EnemyLogic Enemy(GameLogic gl, string name, Vector3 at, Transform goal)
+	public static EnemyLogic Enemy(GameLogic gl, string name, Vector3 at, Transform goal)
 	{
 		var go = new GameObject(name);
 		go.transform.position = at;
@@ -64,7 +65,8 @@ static class Program
 		return e;
 	}
 
-	static void Main()
+	//_GameLogic with its manager and sprite manager, a GameManager, the CPU and the coins' look-at point
+	public static GameLogic Level()
 	{
 		var logic = new GameObject("_GameLogic");
 		GameLogic gl = logic.AddComponent<GameLogic>();
@@ -72,26 +74,46 @@ static class Program
 		gem.GameLogic = gl;
 		gem.SM = logic.AddComponent<LinkedSpriteManager>();
 		new GameObject("_GameManager").AddComponent<GameManager>();
-		Transform cpu = new GameObject("CPU(Clone)").transform;
+		new GameObject("CPU(Clone)");
 		new GameObject("lookat").transform.position = new Vector3(0, 0, 10);
+		return gl;
+	}
 
+	public static MissileLogic Missile()
+	{
 		MissileLogic missile = Body<MissileLogic>(Prefab("missile"), 0, 0.1f);
 		missile.myRB = missile.rigidbody;
 		missile.myT = missile.transform;
-		MissileLogicEnemy emissile = Body<MissileLogicEnemy>(Prefab("missileEnemy"), 0, 0.1f);
-		emissile.gameObject.AddComponent<Renderer>();
-		emissile.myExhaust = emissile.gameObject.AddComponent<ParticleEmitter>();
-		emissile.myRB = emissile.rigidbody;
-		emissile.myT = emissile.transform;
-		emissile.mySpeed = 4;
-		emissile.myDamage = 2;
-		emissile.myExplosion = explosion;
+		return missile;
+	}
+
+	public static MissileLogicEnemy EnemyMissile()
+	{
+		MissileLogicEnemy missile = Body<MissileLogicEnemy>(Prefab("missileEnemy"), 0, 0.1f);
+		missile.gameObject.AddComponent<Renderer>();
+		missile.myExhaust = missile.gameObject.AddComponent<ParticleEmitter>();
+		missile.myRB = missile.rigidbody;
+		missile.myT = missile.transform;
+		missile.mySpeed = 4;
+		missile.myDamage = 2;
+		missile.myExplosion = explosion;
+		return missile;
+	}
+
+	public static ProjectileLogicEnemy Shell()
+	{
 		ProjectileLogicEnemy shell = Body<ProjectileLogicEnemy>(Prefab("shell"), 0, 0.1f);
 		shell.myDamage = 1;
 		shell.myExplosion = explosion;
+		return shell;
+	}
 
+	static void Main()
+	{
+		GameLogic gl = Level();
+		Transform cpu = GameObject.Find("CPU(Clone)").transform;
 		TowerLogic missileTower = Tower(gl, "Missile", new Vector3(-2, 0, 0));
-		missileTower._myProjectile = missile.transform;
+		missileTower._myProjectile = Missile().transform;
 		missileTower._myProjectileName = "missile";
 		missileTower._radius = 6;
 		Tower(gl, "Gunner", new Vector3(2, 0, 0))._damage = 2;
@@ -101,9 +123,9 @@ static class Program
 		TowerLogic[] towers = gl.towerList.Cast<tower>().Select(t => t.tLogic).ToArray();
 
 		Enemy(gl, "Enemy", new Vector3(0, 0, 10), cpu);
-		Enemy(gl, "Enemy Mech", new Vector3(-5, 0, 8), cpu).myProjectile = emissile.transform;
+		Enemy(gl, "Enemy Mech", new Vector3(-5, 0, 8), cpu).myProjectile = EnemyMissile().transform;
 		EnemyLogic mortar = Enemy(gl, "Enemy Mortar", new Vector3(5, 0, 8), cpu);
-		mortar.myProjectile = shell.transform;
+		mortar.myProjectile = Shell().transform;
 		mortar.myTurret = mortar.myShootFrom;
 		EnemyLogic[] enemies = gl.enemyList.Cast<enemy>().Select(e => e.eLogic).ToArray();
 		new GameObject("coin").AddComponent<Money>().transform.position = new Vector3(8, 0, 8);

@@ -11,6 +11,8 @@ using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 public static class Loop
 {
 	internal class Routine
