@@ -35,6 +35,14 @@ static class Level
 		return Loop.scene.Count(g => g.name == name);
 	}
 
+	//A destroyed copy, for a list entry that must be dropped
+	public static T Dead<T>(T prefab) where T : Component
+	{
+		var copy = (T)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		Object.Destroy(copy.gameObject);
+		return copy;
+	}
+
 	public static float Speed(Rigidbody rb)
 	{
 		return Vector3.Distance(rb.velocity, Vector3.zero);

@@ -245,6 +245,7 @@ public class TowerTests
 	public void TowerMissilesHomeRetargetInTheSameStepAndChaseBombersDown()
 	{
 		MissileLogic m = (MissileLogic)Object.Instantiate(Program.Missile(), Vector3.zero, Quaternion.identity);
+		gl.tmissileList.Add(new tmissile { tmLogic = Level.Dead(m) });
 		gl.tmissileList.Add(new tmissile { tmLogic = m });
 		Level.HomesAndRetargets(m, Target(new Vector3(0, 0, 5)), Target(new Vector3(5, 0, 0)));
 		Assert.Empty(gl.tmissileList);
