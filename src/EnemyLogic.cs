@@ -58,12 +58,12 @@ public class EnemyLogic : MonoBehaviour
 	//At 0 health or below the enemy explodes
 	public IEnumerator ApplyDamage(int damage, TowerLogic from)
 	{
-		if (myHealth <= 0) yield break;
 		myHealth -= damage;
 		if (myHealth <= 0)
 		{
 			Instantiate(myExplosion, transform.position, Quaternion.identity);
 			Destroy(gameObject);
 		}
+		yield break;
 	}
 }

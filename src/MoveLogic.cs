@@ -9,6 +9,5 @@ public class MoveLogic : MonoBehaviour
 	{
 		GetComponent<EnemyLogic>().target = null;
 		rigidbody.Sleep();
-		enabled = false;
 	}
 }

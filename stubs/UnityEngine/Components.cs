@@ -84,8 +84,7 @@ namespace UnityEngine
 	//Particles are emitted at emissionRate a second while emit is on, and each lives energy seconds
 	public class ParticleEmitter : Component
 	{
-		public float emissionRate = 10;
-		public float energy = 1;
+		private const float emissionRate = 10, energy = 1;
 		private float from, to;
 
 		public bool emit
