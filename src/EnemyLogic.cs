@@ -45,8 +45,7 @@ public class EnemyLogic : MonoBehaviour
 	
 	public bool activeTargets()
 	{
-		lightningTargets = new ArrayList();
-		foreach (Collider c in Physics.OverlapSphere(transform.position, _radius, targetMask.value)) lightningTargets.Add(c.transform);
+		lightningTargets = TowerLogic.within(transform.position, _radius, targetMask.value);
 		return lightningTargets.Count > 0;
 	}
 	

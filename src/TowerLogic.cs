@@ -70,8 +70,7 @@ public class TowerLogic : MonoBehaviour
 	
 	public bool activeTargets()
 	{
-		lightningTargets = new ArrayList();
-		foreach (Collider c in Physics.OverlapSphere(transform.position, _radius, targetMask.value)) lightningTargets.Add(c.transform);
+		lightningTargets = within(transform.position, _radius, targetMask.value);
 		return lightningTargets.Count > 0;
 	}
 	
@@ -123,6 +122,14 @@ public class TowerLogic : MonoBehaviour
 		foreach (Collider c in Physics.OverlapSphere(transform.position, _radius, ~0))
 			if (c.tag == "tower" && c.GetComponent<TowerLogic>()) towers.Add(c.GetComponent<TowerLogic>());
 		return towers;
+	}
+	
+	//Every collider within the radius on the mask (shared with EnemyLogic)
+	public static ArrayList within(Vector3 from, float radius, int mask)
+	{
+		var found = new ArrayList();
+		foreach (Collider c in Physics.OverlapSphere(from, radius, mask)) found.Add(c.transform);
+		return found;
 	}
 	
 	//The current target while it is within the radius, else the nearest collider there on the mask
