@@ -197,6 +197,11 @@ public class GameElementManager : MonoBehaviour
 										// to compare it against the tower's fire rate.
 										tower.shootCounter += Time.deltaTime;
 										if (tower._name == "Lightning") {
+											// The muzzle light is turned off at the start of each
+											// step and on per bolt, so it only shows for the step
+											// that fires.
+											if (tower.mzLight)
+												tower.mzLight.enabled = false;
 											if (tower.canShoot () && tower.activeTargets ()) {
 												{
 													// Lightning fires one bolt per current target in a
@@ -226,10 +231,6 @@ public class GameElementManager : MonoBehaviour
 														tower._shots++;
 													}
 												}
-												// The muzzle light is turned on per bolt and off
-												// again after the volley, so it only shows for this
-												// step.
-												tower.mzLight.enabled = false;
 											}
 										} else if (tower._name == "Anti Freeze") {
 											if (tower.canAFreeze ())

@@ -216,7 +216,14 @@ public class TowerTests
 		Assert.Equal(enemies, bolts.Select(b => b.myTarget).OrderBy(e => e.position.x));
 		Assert.All(bolts, b => Assert.Equal((6f, 6f, t), (b.myRadius, b.myDamage, b.myOwner)));
 		Assert.Equal(2, t._shots);
+		Assert.True(t.mzLight.enabled);
+		t._fireRate = 1;
+		Loop.Step();
 		Assert.False(t.mzLight.enabled);
+		t.mzLight = null;
+		t._fireRate = 0;
+		Loop.Step();
+		Assert.Equal(4, t._shots);
 	}
 
 	[Fact]
