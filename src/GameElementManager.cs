@@ -90,10 +90,9 @@ public class GameElementManager : MonoBehaviour
 										// Lightning towers move the point-of-view camera forward
 										// to z = 0.5 from their shoot point.
 										if (tower._name == "Lightning") {
-											var temp_SetZPos = 0.5f;
-											Vector3 vecSetZPos = GameLogic.povCamera.localPosition;
-											vecSetZPos.z = temp_SetZPos;
-											GameLogic.povCamera.localPosition = vecSetZPos;
+											Vector3 cameraPos = GameLogic.povCamera.localPosition;
+											cameraPos.z = 0.5f;
+											GameLogic.povCamera.localPosition = cameraPos;
 										}
 									}
 								} else {
@@ -171,16 +170,14 @@ public class GameElementManager : MonoBehaviour
 										// one spot do not look identical.
 										scorch = (Transform)UnityEngine.Object.Instantiate (tower.myScorch, tT.position, Quaternion.identity);
 										//small offset for y position, to prevent from appearing underground
-										var temp_SetYPos = 0.02f;
-										Vector3 vecSetYPos = scorch.position;
-										vecSetYPos.y = temp_SetYPos;
-										scorch.position = vecSetYPos;
+										Vector3 scorchPos = scorch.position;
+										scorchPos.y = 0.02f;
+										scorch.position = scorchPos;
 
 										//rotate scorchmark to aleatory angle
-										var temp_RotateAng = UnityEngine.Random.Range (0, 359);
-										Vector3 vecRotateAng = scorch.transform.localEulerAngles;
-										vecRotateAng.y = temp_RotateAng;
-										scorch.transform.localEulerAngles = vecRotateAng;
+										Vector3 scorchAngles = scorch.transform.localEulerAngles;
+										scorchAngles.y = UnityEngine.Random.Range (0, 359);
+										scorch.transform.localEulerAngles = scorchAngles;
 
 										scorch.parent = tower.myScorchParent;
 
@@ -370,10 +367,9 @@ public class GameElementManager : MonoBehaviour
 															// Shells start at height 0.6 and are launched with a
 															// single impulse along the barrel, scaled by their
 															// own speed.
-															var temp_y1 = 0.6f;
-															Vector3 temp_Set_y1 = sRB.position;
-															temp_Set_y1.y = temp_y1;
-															sRB.position = temp_Set_y1;
+															Vector3 shellPos = sRB.position;
+															shellPos.y = 0.6f;
+															sRB.position = shellPos;
 															sRB.AddForce (projectile.forward * s.mySpeed, ForceMode.Impulse);
 														}
 														break;
@@ -441,10 +437,9 @@ public class GameElementManager : MonoBehaviour
 										//Don't apply for planes
 										if (eTag != "bomber") {
 											//small offset for y position, to prevent from going underground
-											var temp_yshMl = 0.8f;
-											Vector3 temp_SetPosYShMissile = tmissile.myRB.position;
-											temp_SetPosYShMissile.y = temp_yshMl;
-											tmissile.myRB.position = temp_SetPosYShMissile;
+											Vector3 missilePos = tmissile.myRB.position;
+											missilePos.y = 0.8f;
+											tmissile.myRB.position = missilePos;
 										}
 									}
 								}
@@ -475,10 +470,9 @@ public class GameElementManager : MonoBehaviour
 									emissile.myRB.velocity = emissile.myT.forward * emissile.mySpeed;
 
 									//small offset for y position, to prevent from going underground
-									var temp_y_shEMl = 0.8f;
-									Vector3 temp_SetEmissle_ySh = emissile.myRB.position;
-									temp_SetEmissle_ySh.y = temp_y_shEMl;
-									emissile.myRB.position = temp_SetEmissle_ySh;
+									Vector3 missilePos = emissile.myRB.position;
+									missilePos.y = 0.8f;
+									emissile.myRB.position = missilePos;
 								}
 							}
 						}
@@ -519,16 +513,14 @@ public class GameElementManager : MonoBehaviour
 										if (enemy._name == "Enemy Lightning Spike") {
 											// The spike sinks at 5 units per second to y = -0.5
 											// and only fires once it is clamped there.
-											if (eT.position.y > (0.5f * -1)) {
-												var temp_y_pos = eT.position.y - Time.deltaTime * 5;
-												var temp_setPos_y = eT.position;
-												temp_setPos_y.y = temp_y_pos;
-												eT.position = temp_setPos_y;
+											if (eT.position.y > -0.5f) {
+												var spikePos = eT.position;
+												spikePos.y -= Time.deltaTime * 5;
+												eT.position = spikePos;
 											} else {
-												var temp_y_Max = 0.5f * -1;
-												var temp_set_max_y = eT.position;
-												temp_set_max_y.y = temp_y_Max;
-												eT.position = temp_set_max_y;
+												var spikePos = eT.position;
+												spikePos.y = -0.5f;
+												eT.position = spikePos;
 
 												if (enemy.canShoot () && enemy.activeTargets ()) {
 													for (var enemyLightningLoopArray = 0; enemyLightningLoopArray < enemy.lightningTargets.Count; enemyLightningLoopArray++) {
@@ -639,10 +631,9 @@ public class GameElementManager : MonoBehaviour
 												eRB.velocity = eT.forward * myTempSpeed;
 
 												//small offset for y position, to prevent from going underground
-												var temp_y = 0.1f;
-												Vector3 temp_Set_y = eRB.position;
-												temp_Set_y.y = temp_y;
-												eRB.position = temp_Set_y;
+												Vector3 enemyPos = eRB.position;
+												enemyPos.y = 0.1f;
+												eRB.position = enemyPos;
 
 												//Health bar always points to east
 												enemy.myHealthBar.transform.LookAt (new Vector3 (0, 0, 2000), transform.up);

@@ -44,10 +44,9 @@ public class Money : MonoBehaviour
 		if (okToGo)
 		{
 			myT.position = Vector3.Lerp(myT.position, cpu, multi);
-			var tempVal = 2;
 			Vector3 pos = myT.position;
 			// Height is pinned to 2 every frame, so coins travel flat.
-			pos.y = tempVal;
+			pos.y = 2;
 			myT.position = pos;
 			
 			// Within 3 units the coin stops moving and is destroyed a second later.

@@ -17,8 +17,7 @@ public class ProjectileLogicEnemy : MonoBehaviour
 	{
 		// Spawn height is forced to 0.6 before the forward impulse of 2.
 		Vector3 pos = rigidbody.position;
-		float tempVal = 0.6f;
-		pos.y = tempVal;
+		pos.y = 0.6f;
 		rigidbody.position = pos;
 		rigidbody.AddForce(transform.forward * 2, ForceMode.Impulse);
 		// Destruction after myLifeSpan is scheduled up front; a collision destroys the shell
