@@ -46,7 +46,7 @@ public class GameElementManager : MonoBehaviour
 		if (GameLogic.gameStarted) {
 			if (!GameLogic.gameOver && !GameManager.savingGame && !GameLogic.gamePause) {
 				if (GameLogic.amZooming) {
-					((SpriteManager)SM).UpdateBounds ();
+					SM.UpdateBounds ();
 				}
 				if (GameLogic.towerList.Count > 0) {
 					{
@@ -57,7 +57,7 @@ public class GameElementManager : MonoBehaviour
 							// Entries are untyped records read through the Boo runtime; a
 							// destroyed tower coerces to a false Unity object and is dropped from
 							// the list here.
-							tower = (TowerLogic)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.towerList [towerListCounter], "tLogic"), typeof(TowerLogic));
+							tower = (TowerLogic)RuntimeServices.GetProperty (GameLogic.towerList [towerListCounter], "tLogic");
 							if (!tower) {
 								GameLogic.towerList.RemoveAt (towerListCounter);
 								towerListCounter--;
@@ -163,7 +163,7 @@ public class GameElementManager : MonoBehaviour
 
 										GameLogic.numTowers--;
 										if (tower.myHealthSprite != null)
-											((SpriteManager)SM).RemoveSprite (tower.myHealthSprite);
+											SM.RemoveSprite (tower.myHealthSprite);
 
 										// The scorch is spawned at the tower position with y
 										// forced to 0.02 and a random yaw, so repeated deaths in
@@ -210,7 +210,7 @@ public class GameElementManager : MonoBehaviour
 															projectile = (Transform)UnityEngine.Object.Instantiate (tower._myProjectile, tower._myShootFrom.position, tower._myShootFrom.rotation);
 														}
 														Li = (LightningLogic)projectile.gameObject.GetComponent ("LightningLogic");
-														Li.myTarget = (Transform)RuntimeServices.Coerce (tower.lightningTargets [lightningTargetsLoopCounter], typeof(Transform));
+														Li.myTarget = (Transform)tower.lightningTargets [lightningTargetsLoopCounter];
 														//enhanced radius and damage for mega towers
 														if (tower.megaTower) {
 															// Mega lightning towers double both radius and
@@ -304,7 +304,7 @@ public class GameElementManager : MonoBehaviour
 															ML.myOwner = tower;
 															// The projectile ignores its own tower's collider so
 															// it does not hit the tower when spawned inside it.
-															Physics.IgnoreCollision ((Collider)RuntimeServices.Coerce (projectile.collider, typeof(Collider)), (Collider)RuntimeServices.Coerce (tT.collider, typeof(Collider)));
+															Physics.IgnoreCollision (projectile.collider, tT.collider);
 															var tm = new tmissile ();
 															tm.tmLogic = ML;
 															// Tower missiles are registered so the homing loop
@@ -362,7 +362,7 @@ public class GameElementManager : MonoBehaviour
 															else
 																s.myDamage = tower._damage;
 															s.myOwner = tower;
-															Physics.IgnoreCollision ((Collider)RuntimeServices.Coerce (projectile.collider, typeof(Collider)), (Collider)RuntimeServices.Coerce (tT.collider, typeof(Collider)));
+															Physics.IgnoreCollision (projectile.collider, tT.collider);
 															sRB = projectile.rigidbody;
 															// Shells start at height 0.6 and are launched with a
 															// single impulse along the barrel, scaled by their
@@ -403,7 +403,7 @@ public class GameElementManager : MonoBehaviour
 				if (GameLogic.tmissileList.Count > 0) {
 					{
 						for (var tmissileListLoopCounter = 0; tmissileListLoopCounter < GameLogic.tmissileList.Count; tmissileListLoopCounter++) {
-							tmissile = (MissileLogic)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.tmissileList [tmissileListLoopCounter], "tmLogic"), typeof(MissileLogic));
+							tmissile = (MissileLogic)RuntimeServices.GetProperty (GameLogic.tmissileList [tmissileListLoopCounter], "tmLogic");
 							// Missiles lose their rigidbody or transform when destroyed; such
 							// entries are dropped.
 							if ((!tmissile.myRB) || (!tmissile.myT)) {
@@ -452,7 +452,7 @@ public class GameElementManager : MonoBehaviour
 				if (GameLogic.emissileList.Count > 0) {
 					{
 						for (var emissileListLoopCounter = 0; emissileListLoopCounter < GameLogic.emissileList.Count; emissileListLoopCounter++) {
-							emissile = (MissileLogicEnemy)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.emissileList [emissileListLoopCounter], "emLogic"), typeof(MissileLogicEnemy));
+							emissile = (MissileLogicEnemy)RuntimeServices.GetProperty (GameLogic.emissileList [emissileListLoopCounter], "emLogic");
 							if (!emissile) {
 								GameLogic.emissileList.RemoveAt (emissileListLoopCounter);
 								emissileListLoopCounter--;
@@ -484,7 +484,7 @@ public class GameElementManager : MonoBehaviour
 			if (GameLogic.enemyList.Count > 0) {
 				{
 					for (var enemyListLoopCounter = 0; enemyListLoopCounter < GameLogic.enemyList.Count; enemyListLoopCounter++) {
-						enemy = (EnemyLogic)RuntimeServices.Coerce (RuntimeServices.GetProperty (GameLogic.enemyList [enemyListLoopCounter], "eLogic"), typeof(EnemyLogic));
+						enemy = (EnemyLogic)RuntimeServices.GetProperty (GameLogic.enemyList [enemyListLoopCounter], "eLogic");
 						if (!enemy) {
 							GameLogic.enemyList.RemoveAt (enemyListLoopCounter);
 							enemyListLoopCounter--;
@@ -530,7 +530,7 @@ public class GameElementManager : MonoBehaviour
 														// Enemy lightning always deals 1 damage per bolt,
 														// whatever the enemy's own stats.
 														Lie.myDamage = 1;
-														Lie.myTarget = (Transform)RuntimeServices.Coerce (enemy.lightningTargets [enemyLightningLoopArray], typeof(Transform));
+														Lie.myTarget = (Transform)enemy.lightningTargets [enemyLightningLoopArray];
 														Lie.myRadius = enemy._radius;
 														Lie.myOwner = enemy;
 													}
@@ -558,7 +558,7 @@ public class GameElementManager : MonoBehaviour
 																MLe = (MissileLogicEnemy)projectile.GetComponent ("MissileLogicEnemy");
 																MLe.myTarget = enemy.myTarget;
 																projectile.name = "Enemy Missle";
-																Physics.IgnoreCollision ((Collider)RuntimeServices.Coerce (projectile.collider, typeof(Collider)), (Collider)RuntimeServices.Coerce (eT.collider, typeof(Collider)));
+																Physics.IgnoreCollision (projectile.collider, eT.collider);
 																var em = new emissile ();
 																em.emLogic = MLe;
 																GameLogic.emissileList.Add (em);
@@ -576,8 +576,8 @@ public class GameElementManager : MonoBehaviour
 														if (enemy.canShoot ()) {
 															projectile = (Transform)UnityEngine.Object.Instantiate (enemy.myProjectile, enemy.myShootFrom.position, enemy.myShootFrom.rotation);
 															projectile.name = "Enemy Projectile";
-															if (RuntimeServices.ToBool (projectile.collider)) {
-																Physics.IgnoreCollision ((Collider)RuntimeServices.Coerce (projectile.collider, typeof(Collider)), (Collider)RuntimeServices.Coerce (eT.collider, typeof(Collider)));
+															if (projectile.collider) {
+																Physics.IgnoreCollision (projectile.collider, eT.collider);
 															}
 															if (enemy._name == "Enemy Laser") {
 																LaserLogicEnemy eLaser = (LaserLogicEnemy)projectile.gameObject.GetComponent (typeof(LaserLogicEnemy));
@@ -639,7 +639,7 @@ public class GameElementManager : MonoBehaviour
 												enemy.myHealthBar.transform.LookAt (new Vector3 (0, 0, 2000), transform.up);
 											} else {
 												if (enemy.myHealthSprite != null)
-													((SpriteManager)SM).RemoveSprite (enemy.myHealthSprite);
+													SM.RemoveSprite (enemy.myHealthSprite);
 
 												UnityEngine.Object.Instantiate (enemy.myExplosion, eT.position, Quaternion.identity);
 												UnityEngine.Object.Destroy (eT.gameObject);
@@ -654,7 +654,7 @@ public class GameElementManager : MonoBehaviour
 											enemy.myMoveLogic.KillMe ();
 										}
 										if (enemy.myHealthSprite != null) {
-											((SpriteManager)SM).RemoveSprite (enemy.myHealthSprite);
+											SM.RemoveSprite (enemy.myHealthSprite);
 										}
 										UnityEngine.Object.Instantiate (enemy.myExplosion, eT.position, Quaternion.identity);
 										UnityEngine.Object.Destroy (eT.gameObject);
@@ -674,7 +674,7 @@ public class GameElementManager : MonoBehaviour
 	public IEnumerator doTowerThing ()
 	{
 		yield return new WaitForSeconds (1);
-		GameLogic.tws = (GameObject[])RuntimeServices.AddArrays (typeof(GameObject), (System.Array)GameObject.FindGameObjectsWithTag ("tower"), (System.Array)GameObject.FindGameObjectsWithTag ("map_element"));
+		GameLogic.tws = (GameObject[])RuntimeServices.AddArrays (typeof(GameObject), GameObject.FindGameObjectsWithTag ("tower"), GameObject.FindGameObjectsWithTag ("map_element"));
 	}
 
 	public void Main ()

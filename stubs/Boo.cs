@@ -6,11 +6,6 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static object Coerce(object value, Type toType)
-		{
-			return value == null || toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
-		}
-
 		//A public field or property by name
 		public static object GetProperty(object target, string name)
 		{
@@ -26,12 +21,6 @@ namespace Boo.Lang.Runtime
 			lhs.CopyTo(both, 0);
 			rhs.CopyTo(both, lhs.Length);
 			return both;
-		}
-
-		//False for null, for false and for a destroyed Unity object
-		public static bool ToBool(object value)
-		{
-			return value is UnityEngine.Object o ? o : value is bool b ? b : value != null;
 		}
 	}
 }
