@@ -523,14 +523,14 @@ public class GameElementManager : MonoBehaviour
 												eT.position = spikePos;
 
 												if (enemy.canShoot () && enemy.activeTargets ()) {
-													for (var enemyLightningLoopArray = 0; enemyLightningLoopArray < enemy.lightningTargets.Count; enemyLightningLoopArray++) {
+													for (var enemyLightningLoopCounter = 0; enemyLightningLoopCounter < enemy.lightningTargets.Count; enemyLightningLoopCounter++) {
 														projectile = (Transform)UnityEngine.Object.Instantiate (enemy.myProjectile, enemy.myShootFrom.position, enemy.myShootFrom.rotation);
 														projectile.name = enemy._name + "'s lightning";
 														Lie = (LightningLogicEnemy)projectile.gameObject.GetComponent ("LightningLogicEnemy");
 														// Enemy lightning always deals 1 damage per bolt,
 														// whatever the enemy's own stats.
 														Lie.myDamage = 1;
-														Lie.myTarget = (Transform)enemy.lightningTargets [enemyLightningLoopArray];
+														Lie.myTarget = (Transform)enemy.lightningTargets [enemyLightningLoopCounter];
 														Lie.myRadius = enemy._radius;
 														Lie.myOwner = enemy;
 													}

@@ -37,9 +37,9 @@ public class MissileLogicEnemy : MonoBehaviour
 		
 		// Collisions with every tower in GameLogic.twm are ignored, so this missile only registers
 		// hits on other colliders.
-		foreach (GameObject towers in GameLogic.twm)
+		foreach (GameObject tower in GameLogic.twm)
 		{
-			if (towers.collider) Physics.IgnoreCollision(towers.collider, this.collider);
+			if (tower.collider) Physics.IgnoreCollision(tower.collider, this.collider);
 		}
 		
 		//Wait for the specified lifetime before destroying the projectile
