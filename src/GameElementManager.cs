@@ -55,7 +55,7 @@ public class GameElementManager : MonoBehaviour
 						// entry is still handled in this physics step.
 						for (var towerListCounter = 0; towerListCounter < GameLogic.towerList.Count; towerListCounter++) {
 							// Entries are untyped records read through the Boo runtime; a
-							// destroyed tower coerces to a false Unity object and is dropped from
+							// destroyed tower tests false as a Unity object and is dropped from
 							// the list here.
 							tower = (TowerLogic)RuntimeServices.GetProperty (GameLogic.towerList [towerListCounter], "tLogic");
 							if (!tower) {
